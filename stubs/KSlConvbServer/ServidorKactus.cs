@@ -1,6 +1,7 @@
 // Stand-in para el servidor de aplicaciones Kactus: atiende IKSlConvbWCF con respuestas calculadas de lo que recibe.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.ServiceModel;
 using System.Threading;
 using KSlConvbBD.ServiceReference;
@@ -41,7 +42,7 @@ namespace KSlConvbServer
 
         private static void Registrar(string pStOperacion, params object[] pValores)
         {
-            string linea = pStOperacion + "(" + String.Join(", ", pValores) + ")";
+            string linea = pStOperacion + "(" + String.Join(", ", pValores.Select(v => v ?? "null")) + ")";
             Console.WriteLine(linea);
             lock (Llamadas)
             {
