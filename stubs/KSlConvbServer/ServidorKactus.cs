@@ -85,8 +85,9 @@ namespace KSlConvbServer
 
         public object AS_DataRequest(string ProviderName, object[] Data)
         {
-            Registrar("AS_DataRequest", ProviderName, String.Join(",", Data));
-            return String.Join(",", Data);
+            string valores = String.Join(",", Data);
+            Registrar("AS_DataRequest", ProviderName, valores);
+            return valores;
         }
 
         public object AS_GetProviderNames()
