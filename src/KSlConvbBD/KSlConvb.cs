@@ -301,13 +301,13 @@ namespace KSlConvbBD
             {
                 p_data_out = 0;
                 p_txtError = (string)ex.Message;
-                return 0;
+                return 1;
             }
             catch (TimeoutException ex)
             {
                 p_data_out = 0;
                 p_txtError = (string)ex.Message;
-                return 0;
+                return 1;
             }
             catch (Exception ex)
             {

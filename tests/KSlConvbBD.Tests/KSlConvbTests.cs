@@ -72,6 +72,10 @@ namespace KSlConvbBD.Tests
                 string txtError;
                 Assert.Equal(1, kslConvb.ProgramLogin(new object[] { "usuario", "otra" }, out datos, out txtError));
                 Assert.Equal("Usuario o clave incorrectos", txtError);
+
+                this.servidor.Close();
+                Assert.Equal(1, kslConvb.ProgramLogin(new object[] { "usuario", "clave" }, out datos, out txtError));
+                Assert.NotEqual("", txtError);
             }
         }
 
