@@ -8,7 +8,7 @@ namespace KSlConvbBD
     [ComVisible(true)]
     public interface IKSlConvb
     {
-        void Set_Appserver(String valueA, String valueB);
+        void Set_Appserver(String servidor, String puerto);
 
         /// <summary>
         /// Servicio de Autentificacion de Usuario

@@ -23,7 +23,7 @@ namespace KSlConvbBD
 
         private string g_Txterror;
 
-        private String g_valueA, g_valueB;
+        private String g_servidor, g_puerto;
 
         string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
 
@@ -40,7 +40,7 @@ namespace KSlConvbBD
 
         private void InicializaServer()
         {
-            this.Set_Appserver(this.g_valueA, this.g_valueB);
+            this.Set_Appserver(this.g_servidor, this.g_puerto);
 
             if (this.ProgramLogin(this.g_data_in, out this.g_data_out, out this.g_Txterror) == 1)
             {
@@ -54,13 +54,13 @@ namespace KSlConvbBD
         /// Instanciates the WCF Service object using
         /// the specified parameters
         /// </summary>
-        /// <param name="valueA">First value</param>
-        /// <param name="valueB">Second value</param>
-        public void Set_Appserver(String valueA, String valueB)
+        /// <param name="servidor">Server host name</param>
+        /// <param name="puerto">Server port</param>
+        public void Set_Appserver(String servidor, String puerto)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
-            this.com = new ServiceWrapper<IKSlConvbWCF>(valueA, valueB).Channel;
+            g_servidor = servidor;
+            g_puerto = puerto;
+            this.com = new ServiceWrapper<IKSlConvbWCF>(servidor, puerto).Channel;
         }
 
         private void OnChannelFaulted(object sender, EventArgs e)

@@ -10,12 +10,10 @@ namespace KactusDiscovery
     {
         private T channel;
 
-        /// <param name="valueA">Servidor</param>
-        /// <param name="valueB">Puerto</param>
-        public ServiceWrapper(String valueA, String valueB)
+        public ServiceWrapper(String servidor, String puerto)
         {
             ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None),
-                new EndpointAddress(String.Format("net.tcp://{0}:{1}/{2}", valueA, valueB, typeof(T).Name)));
+                new EndpointAddress(String.Format("net.tcp://{0}:{1}/{2}", servidor, puerto, typeof(T).Name)));
             this.channel = factory.CreateChannel();
         }
 
