@@ -104,7 +104,7 @@ namespace KSlConvbBD
                 Params = "";
 
             object[] prms;
-            if (Params is object[] && !(Params is System.DBNull))
+            if (Params is object[])
                 prms = (object[])Params;
             else
             {
@@ -300,13 +300,13 @@ namespace KSlConvbBD
             catch (CommunicationException ex)
             {
                 p_data_out = 0;
-                p_txtError = (string)ex.Message;
+                p_txtError = ex.Message;
                 return 1;
             }
             catch (TimeoutException ex)
             {
                 p_data_out = 0;
-                p_txtError = (string)ex.Message;
+                p_txtError = ex.Message;
                 return 1;
             }
             catch (Exception ex)
