@@ -357,8 +357,7 @@ namespace KSlConvbBD
         {
             try
             {
-                DateTime d_date = com.BuscarFechaServidor();
-                return d_date;
+                return com.BuscarFechaServidor();
             }
 
             catch (FaultException ex)
@@ -437,8 +436,7 @@ namespace KSlConvbBD
             try
             {
                 object[] pArr = (object [])pDataIN;
-                Int32 iRetVal = this.com.GenerarRMT(pArr);
-                return iRetVal;
+                return this.com.GenerarRMT(pArr);
             }
 
             catch (FaultException ex)
